@@ -4,6 +4,7 @@ using SQLite;
 namespace QuanoRix.Downloader.Model
 {
     //电影中的文件实体
+    [Table("down")]
     public class ResourceFileInfoModel : DownFileInfoModel
     {
         [Ignore, JsonProperty("season")]

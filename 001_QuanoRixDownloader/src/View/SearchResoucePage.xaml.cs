@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using QuanoRix.Downloader.Common;
 using QuanoRix.Downloader.Model;
+using QuanoRix.ValreNex.Common;
 
 namespace QuanoRix.Downloader.View
 {

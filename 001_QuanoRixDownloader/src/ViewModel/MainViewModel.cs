@@ -10,7 +10,6 @@ using QuanoRix.Downloader.Model;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.CommandWpf;
-using QuanoRix.Downloader.Controls;
 
 namespace QuanoRix.Downloader.ViewModel
 {

@@ -3,7 +3,7 @@ using System.IO;
 using System.Windows;
 using GalaSoft.MvvmLight.Ioc;
 using QuanoRix.Downloader.Model;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SQLite;
 
 namespace QuanoRix.Downloader.ViewModel

@@ -1,0 +1,7 @@
+namespace QuanoRix.Downloader.Common
+{
+    public static class AppConfig
+    {
+        public const string ApplicationInsightsKey = "YOUR_INSTRUMENTATION_KEY";
+    }
+}
