@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using GalaSoft.MvvmLight.CommandWpf;
 
 namespace QuanoRix.Downloader.View
@@ -13,6 +14,7 @@ namespace QuanoRix.Downloader.View
 
         private void BtnEmail_OnClick(object sender, System.Windows.RoutedEventArgs e)
         {
+            Process.Start("mailto:support@media-site.example");
         }
     }
 }
