@@ -7,9 +7,10 @@ namespace IWshRuntimeLibrary
 
     /// <summary>
     /// COM interop view of the shell shortcut object; the Guid must match the registered interface
-    /// and TypeIdentifier lets it stand in for an embedded interop type.
+    /// and TypeIdentifier lets it stand in for an embedded interop type. Only some members are
+    /// declared, so calls go through IDispatch by DispId rather than by vtable slot.
     /// </summary>
-    [TypeIdentifier, DefaultMember("FullName"), Guid("F935DC23-1CF0-11D0-ADB9-00C04FD58A0B"), ComImport]
+    [TypeIdentifier, DefaultMember("FullName"), Guid("F935DC23-1CF0-11D0-ADB9-00C04FD58A0B"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch), ComImport]
     public interface IWshShortcut
     {
         /// <summary>
