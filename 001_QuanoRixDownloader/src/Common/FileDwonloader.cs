@@ -101,10 +101,11 @@ namespace QuanoRix.Downloader.Common
             try
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FileName)));
-                using (var file = new FileStream(FileName, FileMode.Append, FileAccess.Write))
+                using (var file = new FileStream(FileName, FileMode.OpenOrCreate, FileAccess.Write))
                 using (var client = new HttpClient())
                 using (var request = new HttpRequestMessage(HttpMethod.Get, TaskData.Url))
                 {
+                    file.Seek(0, SeekOrigin.End);
                     if (file.Length > 0)
                     {
                         request.Headers.Range = new RangeHeaderValue(file.Length, null);
