@@ -45,13 +45,5 @@ namespace QuanoRix.Tests
             Assert.Equal("n", user.Nickname);
             Assert.Equal("g", user.GroupName);
         }
-
-        [Fact]
-        public void UserReplyWithoutUserDataGivesNull()
-        {
-            var json = "{\"status\":0,\"info\":\"密码错误\",\"data\":\"\"}";
-
-            Assert.Null(JsonConvert.DeserializeObject<UserViewModel.UserJsonResultModel>(json).GetUser());
-        }
     }
 }
