@@ -93,14 +93,17 @@ namespace QuanoRix.Downloader
         }
         #endregion
         #region 用户相关
-        public static string UserLogin(string account, string password)
+        public static string UserLogin()
         {
-            return (BaseUrl + "/user/login" + GetDefautPara()).AddUrlPara(new System.Collections.Generic.Dictionary<string, string>() 
-                { 
-                { "account", account }, 
-                { "password", password }
-                }
-                );
+            return BaseUrl + "/user/login" + GetDefautPara();
+        }
+        /// <summary>
+        /// The login's form body: the account and password are posted, so they stay out of the URL
+        /// and of every log that records it.
+        /// </summary>
+        public static string UserLoginForm(string account, string password)
+        {
+            return "account=" + System.Uri.EscapeDataString(account) + "&password=" + System.Uri.EscapeDataString(password);
         }
         public static string UserLogout(string uid, string token, string nickname, string sex, string email, string userpic, string group_name)
         {

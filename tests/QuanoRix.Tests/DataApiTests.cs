@@ -50,5 +50,17 @@ namespace QuanoRix.Tests
             Assert.Null(query["prevue"]);
             Assert.Null(query["share"]);
         }
+
+        [Fact]
+        public void LoginPostsTheCredentialsOutsideTheUrl()
+        {
+            var url = DataApi.UserLogin();
+            var form = HttpUtility.ParseQueryString(DataApi.UserLoginForm("me@site", "p&ss w#rd"));
+
+            Assert.DoesNotContain("password", url);
+            Assert.DoesNotContain("account", url);
+            Assert.Equal("me@site", form["account"]);
+            Assert.Equal("p&ss w#rd", form["password"]);
+        }
     }
 }

@@ -235,8 +235,8 @@ namespace QuanoRix.Downloader.ViewModel
             try
             {
                 IsLoginBusy = true;
-                var url = DataApi.UserLogin(account, password);
-                var user = await new HttpHelper().GetNetDataWithTimeOutAsyncTask<UserJsonResultModel>(url, 10 * 1000);
+                var url = DataApi.UserLogin();
+                var user = await new HttpHelper().GetNetDataWithTimeOutAsyncTask<UserJsonResultModel>(url, 10 * 1000, DataApi.UserLoginForm(account, password), true);
                 if (user != null && user.Data != null)
                 {
                     UserInfo = user.GetUser();
