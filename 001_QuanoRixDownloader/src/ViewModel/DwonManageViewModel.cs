@@ -64,28 +64,27 @@ namespace QuanoRix.Downloader.ViewModel
         }
 
         /// <summary>
-        /// True from the start time until midnight and from midnight until the end time (both
-        /// minutes inclusive), so the window can span midnight. Example: start 23:00 and end 06:00
-        /// give true at 23:30 and 05:59, and false at 12:00.
+        /// True from the start time to the end time, both minutes inclusive. A start before the end
+        /// is a window within one day: start 02:00 and end 06:00 give true at 05:59 and false at
+        /// 12:00. Otherwise the window spans midnight: start 23:00 and end 06:00 give true at 23:30
+        /// and 05:59, and false at 12:00.
         /// </summary>
         public bool IsSchedulerTime()
         {
             DateTime now = DateTime.Now;
             // Compares hours and then minutes only. Seconds are ignored, so a start of 23:00
             // already matches at 23:00:00.
-            if (now.Hour > ViewModelLocator.Locator.Setting.ScheduleStartTime.Hours ||
+            bool isAfterStart = now.Hour > ViewModelLocator.Locator.Setting.ScheduleStartTime.Hours ||
                 ((now.Hour == ViewModelLocator.Locator.Setting.ScheduleStartTime.Hours) &&
-                 (now.Minute >= ViewModelLocator.Locator.Setting.ScheduleStartTime.Minutes)))
-            {
-                return true;
-            }
-            if (now.Hour < ViewModelLocator.Locator.Setting.ScheduleEndTime.Hours ||
+                 (now.Minute >= ViewModelLocator.Locator.Setting.ScheduleStartTime.Minutes));
+            bool isBeforeEnd = now.Hour < ViewModelLocator.Locator.Setting.ScheduleEndTime.Hours ||
                 ((now.Hour == ViewModelLocator.Locator.Setting.ScheduleEndTime.Hours) &&
-                 (now.Minute <= ViewModelLocator.Locator.Setting.ScheduleEndTime.Minutes)))
+                 (now.Minute <= ViewModelLocator.Locator.Setting.ScheduleEndTime.Minutes));
+            if (ViewModelLocator.Locator.Setting.ScheduleStartTime < ViewModelLocator.Locator.Setting.ScheduleEndTime)
             {
-                return true;
+                return isAfterStart && isBeforeEnd;
             }
-            return false;
+            return isAfterStart || isBeforeEnd;
         }
 
         /// <summary>
