@@ -161,8 +161,8 @@ namespace QuanoRix.Downloader.ViewModel
         /// </summary>
         public string FileListTips
         {
-            // Depends on IsGetFileListBusy, which raises the change for it. Note that FileList is
-            // never filled by GetFileListAsync, which fills SeasonList.
+            // Depends on IsGetFileListBusy, which raises the change for it. GetFileListAsync fills
+            // FileList with the files of every season in SeasonList.
             get
             {
                 if (IsGetFileListBusy)
@@ -245,8 +245,9 @@ namespace QuanoRix.Downloader.ViewModel
                         {
                             seasonList.AddRange( tvs);
                         }
-                        // A failed or empty reply leaves SeasonList unchanged.
+                        // A failed or empty reply leaves SeasonList and FileList unchanged.
                         SeasonList = seasonList;
+                        FileList = seasonList.Where(q => q.File != null).SelectMany(q => q.File).ToList();
                     }
                 }
                 catch (Exception)
