@@ -280,10 +280,9 @@ namespace QuanoRix.Downloader.ViewModel
             {
                 return new RelayCommand(() =>
                 {
-                    // SeasonSelectIndex must be within SeasonList. A null SeasonList skips the
-                    // block. An index out of range throws. A null File array also throws when Any
-                    // is called.
-                    if (SeasonList?[SeasonSelectIndex] != null && SeasonList[SeasonSelectIndex].File.Any())
+                    // A null SeasonList, an index outside it (-1 when no season is selected) or a
+                    // season without a File array skips the block.
+                    if (SeasonList?.ElementAtOrDefault(SeasonSelectIndex)?.File?.Any() == true)
                     {
                         foreach (var item in SeasonList[SeasonSelectIndex].File)
                         {
@@ -304,7 +303,7 @@ namespace QuanoRix.Downloader.ViewModel
                 {
                     // Only ticked files in the selected season are queued, and they are queued
                     // again on every run.
-                    if (SeasonList?[SeasonSelectIndex] != null && SeasonList[SeasonSelectIndex].File.Any())
+                    if (SeasonList?.ElementAtOrDefault(SeasonSelectIndex)?.File?.Any() == true)
                     {
                         foreach (var item in SeasonList[SeasonSelectIndex].File)
                         {
@@ -329,7 +328,7 @@ namespace QuanoRix.Downloader.ViewModel
             {
                 return new RelayCommand(() =>
                 {
-                    if (SeasonList?[SeasonSelectIndex] != null && SeasonList[SeasonSelectIndex].File.Any())
+                    if (SeasonList?.ElementAtOrDefault(SeasonSelectIndex)?.File?.Any() == true)
                     {
                         foreach (var item in SeasonList[SeasonSelectIndex].File)
                         {
