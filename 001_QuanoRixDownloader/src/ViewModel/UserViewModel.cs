@@ -483,8 +483,15 @@ namespace QuanoRix.Downloader.ViewModel
                         var result = JsonConvert.DeserializeObject<FavFetchListJsonResultMode>(json);
                         if (result?.Data != null && result.Data.List.Any())
                         {
+                            var count = tempList.Count;
                             //向临时列表添加当前正在读取的页
                             tempList.AddRange(result.Data.List.Where(fetchListItemModel => tempList.All(q => q.Id != fetchListItemModel.Id)));
+                            // A page of items all held already leaves the count, and so the page
+                            // number, unchanged: it would be asked for again without end.
+                            if (tempList.Count == count)
+                            {
+                                hasMore = false;
+                            }
                         }
                         else
                         {
