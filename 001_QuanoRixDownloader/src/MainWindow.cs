@@ -303,8 +303,8 @@ namespace QuanoRix.Downloader
 
         private void ListFocus_OnLoaded(object sender, RoutedEventArgs e)
         {
-            // The timer is built only once, even if the list loads again. The carousel starts at
-            // the first item.
+            // The timer is built only once, even if the list loads again, and started again on
+            // every load, since unloading stops it. The carousel starts at the first item.
             if (timer == null)
             {
                 timer = new DispatcherTimer();
@@ -314,8 +314,8 @@ namespace QuanoRix.Downloader
                 {
                     ListFocus.SelectedIndex = 0;
                 }
-                timer.Start();
             }
+            timer.Start();
         }
 
         /// <summary>
