@@ -16,7 +16,7 @@ namespace QuanoRix.Downloader.Model
             {
                 if (!string.IsNullOrWhiteSpace(PosterM))
                 {
-                    return PosterB;
+                    return PosterM;
                 }
                 return Poster;
             }
