@@ -73,14 +73,14 @@ namespace QuanoRix.Downloader.ViewModel
             {
                 if (_isLuanchRun != value)
                 {
-                    // The field is updated before the shortcut call. A shortcut create or delete
-                    // failure is swallowed, so the setting is saved and the checkbox stays changed
-                    // even if the shortcut was not written.
+                    // The field is updated before the shortcut call. A shortcut that could not be
+                    // created turns the setting back off, and the checkbox is told so; a delete
+                    // failure is swallowed.
                     _isLuanchRun = value;
                     const string lnkName = "示例下载器Pro";
                     if (value)
                     {
-                        StartAutomaticallyCreate(lnkName);
+                        _isLuanchRun = StartAutomaticallyCreate(lnkName);
                     }
                     else
                     {
@@ -88,7 +88,7 @@ namespace QuanoRix.Downloader.ViewModel
                     }
                     // Stored as "True"/"False" via bool.ToString, which bool.TryParse in
                     // InitSetting reads back.
-                    SetSetting("IsLuanchRun", value.ToString());
+                    SetSetting("IsLuanchRun", _isLuanchRun.ToString());
                     RaisePropertyChanged(() => IsLuanchRun);
                 }
             }
