@@ -24,12 +24,14 @@ namespace QuanoRix.Downloader.View
                 {
                     // WPF on .NET Framework has no folder picker, so the Windows Forms dialog is
                     // used.
-                    FolderBrowserDialog dlg = new FolderBrowserDialog();
-                    // Cancelling leaves SavePath unchanged. An empty SavePath makes new tasks save
-                    // to the application directory.
-                    if (dlg.ShowDialog() == DialogResult.OK)
+                    using (FolderBrowserDialog dlg = new FolderBrowserDialog())
                     {
-                        ViewModelLocator.Locator.Setting.SavePath = dlg.SelectedPath;
+                        // Cancelling leaves SavePath unchanged. An empty SavePath makes new tasks save
+                        // to the application directory.
+                        if (dlg.ShowDialog() == DialogResult.OK)
+                        {
+                            ViewModelLocator.Locator.Setting.SavePath = dlg.SelectedPath;
+                        }
                     }
                 });
             }
