@@ -296,6 +296,7 @@ namespace QuanoRix.Downloader.ViewModel
             catch (Exception exception)
             {
                 Console.WriteLine(exception);
+                App.notifier.ShowError(exception.Message);
             }
 
         }
