@@ -89,7 +89,7 @@ namespace QuanoRix.Downloader
         }
         public static string FileSearch(string keyword)
         {
-            return "https://www.file-service.example:9043/file/search?keyword=" + keyword + "&callback=";
+            return "https://www.file-service.example:9043/file/search?keyword=" + System.Uri.EscapeDataString(keyword) + "&callback=";
         }
         #endregion
         #region 用户相关
