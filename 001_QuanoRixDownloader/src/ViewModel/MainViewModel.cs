@@ -464,6 +464,8 @@ namespace QuanoRix.Downloader.ViewModel
                 {
                     _focus = value;
                     RaisePropertyChanged(() => Focus);
+                    RaisePropertyChanged(() => NextAd);
+                    RaisePropertyChanged(() => PreviousAd);
                 }
             }
         }
