@@ -26,8 +26,8 @@ namespace QuanoRix.Downloader.View
                     // used.
                     using (FolderBrowserDialog dlg = new FolderBrowserDialog())
                     {
-                        // Cancelling leaves SavePath unchanged. An empty SavePath makes new tasks save
-                        // to the application directory.
+                        // Cancelling leaves SavePath unchanged. An empty SavePath makes new tasks
+                        // save to the application directory.
                         if (dlg.ShowDialog() == DialogResult.OK)
                         {
                             ViewModelLocator.Locator.Setting.SavePath = dlg.SelectedPath;
