@@ -32,8 +32,7 @@ namespace QuanoRix.Downloader.Model
 
         public override string ToString()
         {
-            string url = "quanorix://N=" + FileName + "|S=" + FileSize + "|H=" + FileId + "|";
-            return url;
+            return "quanorix://N=" + FileName + "|S=" + FileSize + "|H=" + FileId + "|";
         }
 
         public string FileSizeStr

@@ -356,8 +356,7 @@ namespace QuanoRix.Downloader.ViewModel
         /// </summary>
         public void UpdateDownTask()
         {
-            var tasklist = DownList;
-            foreach (FileDwonloader task in tasklist)
+            foreach (FileDwonloader task in DownList)
             {
                 if (task.State == DownState.Waiting)
                 {

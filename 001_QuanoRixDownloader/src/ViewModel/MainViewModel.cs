@@ -109,8 +109,7 @@ namespace QuanoRix.Downloader.ViewModel
             var url = DataApi.FileList;
 
             var http = new HttpHelper();
-            var resultData = await http.GetNetDataWithTimeOutAsyncTask<List<VideoInfoModel>>(url);
-            var data = resultData;
+            var data = await http.GetNetDataWithTimeOutAsyncTask<List<VideoInfoModel>>(url);
             if (data != null && data.Any())
             {
                 FileList = data;
@@ -124,9 +123,6 @@ namespace QuanoRix.Downloader.ViewModel
             {
                 return new RelayCommand(async () =>
                 {
-                    // The save path is read here, but the value is not used by this command.
-                    var url = ViewModelLocator.Locator.Setting.SavePath;
-
                     await GetFileListAsync();
                 });
             }

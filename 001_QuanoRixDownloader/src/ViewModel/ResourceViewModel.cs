@@ -227,8 +227,7 @@ namespace QuanoRix.Downloader.ViewModel
                     var url = DataApi.ResourceItemlistApi(Id);
 
                     var http = new HttpHelper();
-                    var resultData = await http.GetNetDataWithTimeOutAsyncTask<BaseDataJsonResultModel<SeasonFileModel[]>>(url);
-                    var data = resultData;
+                    var data = await http.GetNetDataWithTimeOutAsyncTask<BaseDataJsonResultModel<SeasonFileModel[]>>(url);
                     if (data?.Data!=null && data.Data.Any())
                     {
                         

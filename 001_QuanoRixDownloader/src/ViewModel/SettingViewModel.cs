@@ -344,8 +344,7 @@ namespace QuanoRix.Downloader.ViewModel
 
                     // Only the time of day from the picked value is kept. The date part is
                     // dropped.
-                    var ts = TimeSpan.FromTicks(value.TimeOfDay.Ticks);
-                    ScheduleStartTime = ts;
+                    ScheduleStartTime = value.TimeOfDay;
                     RaisePropertyChanged(() => ScheduleStartDate);
                 }
 
@@ -361,8 +360,7 @@ namespace QuanoRix.Downloader.ViewModel
             {
                 if (DateTime.FromFileTimeUtc(ScheduleEndTime.Ticks) != value)
                 {
-                    var ts = TimeSpan.FromTicks(value.TimeOfDay.Ticks);
-                    ScheduleEndTime = ts;
+                    ScheduleEndTime = value.TimeOfDay;
                     RaisePropertyChanged(() => ScheduleEndDate);
                 }
             }
