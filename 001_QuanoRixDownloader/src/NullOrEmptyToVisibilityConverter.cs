@@ -22,18 +22,18 @@ namespace QuanoRix.Downloader
                 return reverse ? Visibility.Visible : Visibility.Collapsed;
             }
 
-            var v1 = value as string;
-            if (v1 != null)
+            var text = value as string;
+            if (text != null)
             {
-                return reverse ? (string.IsNullOrWhiteSpace(v1) ? Visibility.Visible : Visibility.Collapsed) : (string.IsNullOrWhiteSpace(v1) ? Visibility.Collapsed : Visibility.Visible);
+                return reverse ? (string.IsNullOrWhiteSpace(text) ? Visibility.Visible : Visibility.Collapsed) : (string.IsNullOrWhiteSpace(text) ? Visibility.Collapsed : Visibility.Visible);
             }
 
             // Only sequences of reference types match IEnumerable<object>, so a List<int> falls
             // through and always counts as non-empty.
-            var v2 = value as IEnumerable<object>;
-            if (v2 != null)
+            var sequence = value as IEnumerable<object>;
+            if (sequence != null)
             {
-                return reverse ? (v2.Any() ? Visibility.Collapsed : Visibility.Visible) : (v2.Any() ? Visibility.Visible : Visibility.Collapsed);
+                return reverse ? (sequence.Any() ? Visibility.Collapsed : Visibility.Visible) : (sequence.Any() ? Visibility.Visible : Visibility.Collapsed);
             }
 
             return reverse ? Visibility.Collapsed : Visibility.Visible;

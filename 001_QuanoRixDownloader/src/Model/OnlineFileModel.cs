@@ -9,11 +9,11 @@ namespace QuanoRix.Downloader.Model
         {
             FileName = fileinfo.SearchString("N=", "|");
             FileId = fileinfo.SearchString("H=", "|");
-            string tempString = fileinfo.SearchString("S=", "|");
-            long temp = 0;
-            if (long.TryParse(tempString, out temp))
+            string fileSizeText = fileinfo.SearchString("S=", "|");
+            long fileSize = 0;
+            if (long.TryParse(fileSizeText, out fileSize))
             {
-                FileSize = temp;
+                FileSize = fileSize;
             }
         }
 

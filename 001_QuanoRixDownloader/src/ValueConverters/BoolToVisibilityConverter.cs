@@ -11,41 +11,41 @@ namespace QuanoRix.Downloader.ValueConverters
         {
             // The parameter "REVERSE" flips the result, so false shows the element and true
             // collapses it.
-            var IsReversed = (parameter != null && parameter.ToString() == "REVERSE");
+            var isReversed = (parameter != null && parameter.ToString() == "REVERSE");
 
-            bool iv = false;
+            bool isVisible = false;
 
             if (value is bool)
-                iv = (bool)value;
+                isVisible = (bool)value;
             else if (value is bool?)
             {
-                var tiv = (bool?)value;
+                var nullableValue = (bool?)value;
                 // A null bool? or a value that is not a bool counts as false, which means
                 // Collapsed when not reversed.
-                iv = tiv.HasValue ? tiv.Value : false;
+                isVisible = nullableValue.HasValue ? nullableValue.Value : false;
             }
 
-            if (IsReversed)
-                iv = !iv;
+            if (isReversed)
+                isVisible = !isVisible;
 
-            return iv ? Visibility.Visible : Visibility.Collapsed;
+            return isVisible ? Visibility.Visible : Visibility.Collapsed;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            var IsReversed = (parameter != null && parameter.ToString() == "REVERSE");
+            var isReversed = (parameter != null && parameter.ToString() == "REVERSE");
 
             // Anything that is not a Visibility is treated as Collapsed, and Hidden also maps the
             // same way as Collapsed.
-            Visibility v = Visibility.Collapsed;
+            Visibility visibility = Visibility.Collapsed;
 
             if (value is Visibility)
-                v = (Visibility)value;
+                visibility = (Visibility)value;
 
-            if (v == Visibility.Visible)
-                return !IsReversed;
+            if (visibility == Visibility.Visible)
+                return !isReversed;
             else
-                return IsReversed;
+                return isReversed;
         }
     }
 }

@@ -23,19 +23,19 @@ namespace QuanoRix.Downloader.ValueConverters
         /// </summary>
         public string GetFileSize(long size)
         {
-            double b = size;
+            double fileSize = size;
             string[] byteName = { "B", "KB", "MB", "GB" };
-            int len = 0;
-            while (b >= 1024)
+            int unitIndex = 0;
+            while (fileSize >= 1024)
             {
-                if (len + 1 == byteName.Length)
+                if (unitIndex + 1 == byteName.Length)
                 {
                     break;
                 }
-                b /= 1024.0;
-                len++;
+                fileSize /= 1024.0;
+                unitIndex++;
             }
-            return $"{b:0.##}{byteName[len]}";
+            return $"{fileSize:0.##}{byteName[unitIndex]}";
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

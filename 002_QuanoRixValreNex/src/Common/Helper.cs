@@ -9,25 +9,25 @@ namespace QuanoRix.ValreNex.Common
         /// <summary>  
         /// 遍历父级元素
         /// </summary>  
-        public static T FindParent<T>(DependencyObject i_dp) where T : DependencyObject
+        public static T FindParent<T>(DependencyObject child) where T : DependencyObject
         {
             // Throws for non-visual elements, since VisualTreeHelper accepts only Visual or
             // Visual3D.
-            DependencyObject tmp = VisualTreeHelper.GetParent(i_dp);
+            DependencyObject parent = VisualTreeHelper.GetParent(child);
 
-            if (tmp != null)
+            if (parent != null)
             {
-                if (tmp is T)
+                if (parent is T)
                 {
-                    return (T)tmp;
+                    return (T)parent;
                 }
                 else
                 {
                     // Recursion depth equals ancestor distance.
-                    tmp = FindParent<T>(tmp);
-                    if (tmp != null && tmp is T)
+                    parent = FindParent<T>(parent);
+                    if (parent != null && parent is T)
                     {
-                        return (T)tmp;
+                        return (T)parent;
                     }
                 }
             }
