@@ -167,7 +167,7 @@ namespace QuanoRix.Downloader.Model
             {
                 return new RelayCommand(() =>
                     {
-                     QuanoRix.Downloader.ViewModel.ViewModelLocator.Locator.DownManage.AddTask(this);
+                        ViewModelLocator.Locator.DownManage.AddTask(this);
                     });
             }
         }

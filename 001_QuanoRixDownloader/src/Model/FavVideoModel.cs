@@ -17,7 +17,7 @@ namespace QuanoRix.Downloader.Model
             {
                 return new RelayCommand(() =>
                 {
-                 QuanoRix.Downloader.ViewModel.ViewModelLocator.Locator.User.DeleteFavItem(this, false);
+                    ViewModelLocator.Locator.User.DeleteFavItem(this, false);
                 });
             }
         }

@@ -137,7 +137,7 @@ namespace QuanoRix.Downloader.ViewModel
         {
             get
             {
-                return new RelayCommand<VideoInfoModel>((VideoInfoModel video) =>
+                return new RelayCommand<VideoInfoModel>(video =>
                 {
                     // The command parameter comes from the binding and is passed on as given. A
                     // null parameter is not checked here.
